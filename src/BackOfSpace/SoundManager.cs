@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace BackOfSpace {
+    public class SoundManager : MonoBehaviour
+    {
+        public List<AudioClip> sfxList = new List<AudioClip>();
+
+        public AudioSource aSource;
+
+        public float audioVolume = 1.0f;
+        public float musicVolume = 1.0f;
+
+        public static SoundManager main;
+
+        void Awake()
+        {
+            // The first instance keeps the static reference, but every instance still caches its
+            // own AudioSource.
+            if (main == null) {
+                main = this;
+            }
+            aSource = GetComponent<AudioSource>();
+        }
+
+        public void PlayOneShot(string _sfxName) {
+            AudioClip audioToPlay = GetClipByName(_sfxName);
+            if (audioToPlay == null) return;
+            // Pitch is reset because the shared source keeps whatever pitch the previous call set.
+            aSource.pitch = 1.0f;
+            aSource.PlayOneShot(audioToPlay, audioVolume);
+        }
+
+        public void PlayOneShot(string _sfxName, float _minPitch, float _maxPitch) {
+            AudioClip audioToPlay = GetClipByName(_sfxName);
+            if (audioToPlay == null) return;
+            // For floats, Random.Range can return the max value too.
+            aSource.pitch = Random.Range(_minPitch, _maxPitch);
+            aSource.PlayOneShot(audioToPlay, audioVolume);
+        }
+
+        public void PlayOneShot(string _sfxName, float _pitch) {
+            AudioClip audioToPlay = GetClipByName(_sfxName);
+            if (audioToPlay == null) return;
+            aSource.pitch = _pitch;
+            aSource.PlayOneShot(audioToPlay, audioVolume);
+        }
+
+        public void PlayOneShotMusic(string _sfxName) {
+            if (GetClipByName(_sfxName) == null) return;
+            // Stop halts everything on this source, including one-shot effects that are still
+            // sounding.
+            if (aSource.isPlaying) aSource.Stop();
+            aSource.pitch = 1.0f;
+            aSource.PlayOneShot(GetClipByName(_sfxName), musicVolume);
+        }
+
+        public void StopSound() {
+            if (aSource.isPlaying) aSource.Stop();
+        }
+
+        public AudioClip GetClipByName(string _name) {
+            foreach (AudioClip ac in sfxList) {
+                // The match ignores case, and the first match in the list wins. A miss logs a
+                // warning and returns null, which the callers above treat as a no-op.
+                if (ac.name.ToLower() == _name.ToLower()) return ac;
+            }
+            Debug.LogWarning("Audio Clip: " + _name + " was not found in the list, add it or check the spelling");
+            return null;
+        }
+
+        public void SetAudioVolume(float _value) {
+            audioVolume = _value;
+        }
+        public void SetMusicVolume(float _value) {
+            musicVolume = _value;
+        }
+    }
+}
