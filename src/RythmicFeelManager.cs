@@ -227,6 +227,7 @@ public class RythmicFeelManager : MonoBehaviour
         seqAnim = !seqAnim;
 
         PlayMakerUtils.SendEventToGameObjectFsmByName(null, rfFSM, "RF", "RF", null);
+        correctAnswersInARow = GetAmountOfLastRightAnswers();
         if (GetAmountOfLastRightAnswers() < amountOfAnswersNeeded - 1)
         {
             // Pitch rises from 0.9 with each hit; amountOfAnswersNeeded must be above 2 or this
@@ -259,6 +260,7 @@ public class RythmicFeelManager : MonoBehaviour
         clicksOnBeat[clicksOnBeat.Count - 1] = false;
         PlayMakerUtils.SendEventToGameObjectFsmByName(null, mainFSM, "EFFECTS", "RF", null);
         PlayMakerUtils.SendEventToGameObjectFsmByName(null, mainFSM, "Gameplay", "RF", null);
+        StartCoroutine(IActivateRF());
         BackOfSpace.GameManager.main.SkipSatellites(GetRFSkipAmount());
     }
 

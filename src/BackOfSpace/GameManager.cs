@@ -134,8 +134,7 @@ namespace BackOfSpace
 
         /// <summary>
         /// Same curve for an arbitrary drone count, such as a preview of a purchase. It also
-        /// returns 1 while TV is active. Here t is divided by dronesAtStart alone rather than by
-        /// the segment width, so its values can differ from GetMultiplierNew for the same count.
+        /// returns 1 while TV is active.
         /// </summary>
         public float GetMultiplierBasedOnDrones(int _drones)
         {
@@ -148,7 +147,7 @@ namespace BackOfSpace
                     return Mathf.Lerp(i == 0 ? 1 : regionsBalance[i - 1].endMultiplier(),
                         regionsBalance[i].endMultiplier(),
                         (_drones - (i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)) /
-                        (float)regionsBalance[i].dronesAtStart);
+                        ((float)regionsBalance[i].dronesAtStart - (float)(i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)));
             }
             
             return regionsBalance[regionsBalance.Count - 1].endMultiplier();
@@ -1012,7 +1011,10 @@ namespace BackOfSpace
             maxCountryAudio.volume = SaveLoadManager.main.saveData.settingsData.audio * 0.2f;
 
             if(_play)
+            {
                 maxCountryAudio.PlayOneShot(audioClip);
+                countryPlayed++;
+            }
         }
 
         public void OnSatelliteMax(float _percentageComplete, int sats, bool _play = true)

@@ -106,6 +106,7 @@ namespace BackOfSpace {
                     GameManager.main.grandTotalDataCollected = gameSaveData.dataTB;
 
                     RythmicFeelManager.main.spaceModeOn = gameSaveData.spaceModeOn;
+                    RythmicFeelManager.main.level = gameSaveData.rfLevel;
 
                     // SkillManager and SoundManager may not exist yet, so they are guarded here.
                     // GameManager and RythmicFeelManager are not guarded and must already be set.

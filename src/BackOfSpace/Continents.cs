@@ -1,0 +1,10 @@
+namespace BackOfSpace {
+    public enum Continents {
+        Africa,
+        Asia,
+        Europe,
+        NorthAmerica,
+        SouthAmerica,
+        Oceania
+    }
+}
