@@ -130,6 +130,7 @@ public static class Scene {
         gm.availableRegions = regions.Length;
         gm.isMainMenu = true;
         gm.timerMultiplier = 1;
+        gm.drones = 1;
         gm.maxTime = 1.5f;
         gm.goBar = Go("Bar");
         gm.maxBar = maxBar;

@@ -131,7 +131,7 @@ namespace UnityEngine {
 
         internal static void Added(Component _component) {
             components.Add(_component);
-            if (sceneAwake && _component.gameObject.activeInHierarchy) Activate(_component);
+            if (sceneAwake && _component is MonoBehaviour && _component.gameObject.activeInHierarchy) Activate(_component);
         }
 
         internal static void Propagate(GameObject _gameObject, bool _active) {
