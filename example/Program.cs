@@ -30,7 +30,7 @@ public static class Program {
 }
 
 public static class Scene {
-    public static readonly string[] regions = { "Treasury", "Armory", "Archive", "Command" };
+    private static readonly string[] regions = { "Treasury", "Armory", "Archive", "Command" };
 
     /// <summary>
     /// Builds the scene with its inspector values, wakes it in the order the scripts need, runs

@@ -8,7 +8,16 @@ public class RunTests : GameTest {
     public void RightAnswersDownloadEachSatelliteAndTheLastCompletesTheRegion() {
         Start();
         StartRun();
-        for (int i = 0; i < 11; i++) Answer(true);
+        for (int i = 0; i < 4; i++) Answer(true);
+        // A new country: the bar is shown full, then eases back to the new country's start.
+        Assert.Equal("100%", Gm.txtBarPercentage.text);
+        Assert.True(Logged("fsm Saved/SAVED UPDATE"));
+        Scene.Run("wait 0.5");
+        Assert.InRange(Gm.goBar.transform.localScale.x, 0.15f, 0.5f);
+        Scene.Run("wait 0.5");
+        Assert.Equal(0.15f, Gm.goBar.transform.localScale.x);
+        Assert.Equal("0%", Gm.txtBarPercentage.text);
+        for (int i = 4; i < 11; i++) Answer(true);
 
         Assert.Equal(11, SatIndex);
         Assert.Equal(110f, Gm.dataCollected);

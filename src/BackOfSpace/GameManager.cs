@@ -1006,15 +1006,13 @@ namespace BackOfSpace
             countryMax.SetActive(true);
 
             var audioClip = SoundManager.main.GetClipByName(countryPlayed % 2 == 0 ? "Max_Country" : "Max_Country2");
+            countryPlayed++;
 
             maxCountryAudio.pitch = UnityEngine.Random.Range(0.95f, 1.05f);
             maxCountryAudio.volume = SaveLoadManager.main.saveData.settingsData.audio * 0.2f;
 
             if(_play)
-            {
                 maxCountryAudio.PlayOneShot(audioClip);
-                countryPlayed++;
-            }
         }
 
         public void OnSatelliteMax(float _percentageComplete, int sats, bool _play = true)

@@ -172,7 +172,10 @@ namespace UnityEngine {
                 }
                 messages[(type, _message)] = method;
             }
-            if (method != null) Call(() => method.Invoke(_behaviour, null) != null || true);
+            if (method != null) Call(() => {
+                method.Invoke(_behaviour, null);
+                return true;
+            });
         }
     }
 }
