@@ -270,7 +270,9 @@ public static class Scene {
                 return;
             case "active":
                 string[] target = rest.Split(' ');
-                Host.Find(target[0]).SetActive(bool.Parse(target[1]));
+                GameObject found = Host.Find(target[0]);
+                if (found == null) Host.Print("no object " + target[0]);
+                else found.SetActive(bool.Parse(target[1]));
                 return;
             case "show":
                 Show();
