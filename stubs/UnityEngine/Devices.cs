@@ -79,7 +79,7 @@ namespace UnityEngine {
 
     public class Camera : Behaviour {
         public static Camera main {
-            get { return Host.First<Camera>(); }
+            get { return System.Linq.Enumerable.FirstOrDefault(Host.All<Camera>()); }
         }
     }
 }

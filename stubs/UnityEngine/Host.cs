@@ -101,10 +101,6 @@ namespace UnityEngine {
             return components.Select(c => c.gameObject).FirstOrDefault(g => g.name == _name);
         }
 
-        public static T First<T>() {
-            return components.OfType<T>().FirstOrDefault();
-        }
-
         public static IEnumerable<T> All<T>() {
             return components.OfType<T>();
         }
