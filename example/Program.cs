@@ -180,6 +180,7 @@ public static class Scene {
         rf.playtestAudio = true;
         rf.answerGracePeriod = 0.15f;
         rf.levelValues = new List<int> { 10, 3, 5, 8 };
+        rf.level = 1;
         rf.mainFSM = gameplay;
         rf.rfFSM = Go("RF");
         Fsm(rf.rfFSM, "RF");
@@ -325,10 +326,24 @@ public static class Scene {
 
     private static void Show() {
         foreach (TMP_Text text in Host.All<TMP_Text>().Where(t => t.gameObject.activeInHierarchy && t.text != ""))
-            Host.Print($"{text.name}: {text.text}");
+            Host.Print($"{text.name}: {text.text} {Hex(text.color)}");
+        foreach (UnityEngine.UI.Text text in Host.All<UnityEngine.UI.Text>().Where(t => t.gameObject.activeInHierarchy && t.text != ""))
+            Host.Print($"{text.name}: {text.text} {Hex(text.color)}");
         foreach (UnityEngine.UI.InputField field in Host.All<UnityEngine.UI.InputField>().Where(t => t.gameObject.activeInHierarchy))
             Host.Print($"{field.name}: {field.text}");
+        string[] marked = { "NewStats", "NewSystem", "NewSell", "NewBuy", "PressSpace", "TypeRegion", "NewRecord", "FlippedControls", "CountryMax", "Database", "Skills", "TV" };
+        Host.Print("on: " + string.Join(" ", marked.Where(n => Host.Find(n).activeInHierarchy)));
+        List<GameObject> chips = GameManager.main.chips;
+        int gold = chips.Count(c => c.GetComponent<MeshRenderer>().material?.name == DataManager.main.goldChipMaterial.name);
+        Host.Print($"chips: lit {chips.Count(c => c.activeSelf)}, gold {gold}");
+        SignalAnalyzerUI analyzer = Host.All<SignalAnalyzerUI>().First();
+        if (analyzer.gameObject.activeInHierarchy)
+            Host.Print(string.Format(CultureInfo.InvariantCulture, "signal analyzer: bar {0:F2}, full data from {1:F2}", analyzer.bar.localScale.x, analyzer.fullDataMark.localPosition.x));
         Host.Print($"word {ColorManager.main.currentStroop.text} ink {ColorManager.main.currentStroop.color}");
+    }
+
+    private static string Hex(Color32 _color) {
+        return $"#{_color.r:X2}{_color.g:X2}{_color.b:X2}{_color.a:X2}";
     }
 
     private static GameObject Go(string _name, GameObject _parent = null, bool _active = true) {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using BackOfSpace;
 using TMPro;
 using UnityEngine;
@@ -30,12 +31,9 @@ public class MenuTests : GameTest {
         Scene.Run("wait 2");
         Assert.Equal("200%", Gm.progressTxt.text);
         Assert.Equal("ADA VOSS", Find<TextMeshPro>("NPCName").text);
-        for (int i = 0; i < 10; i++) {
-            Assert.True(Host.Find("Chip" + i).activeSelf);
-            Assert.Equal("Gold", Find<MeshRenderer>("Chip" + i).material.name);
-        }
         // The announcer's hint: the first completed region's NPC is waiting.
-        Assert.True(Announcer.main.pressSpaceText.activeSelf);
+        Scene.Run("show");
+        Assert.True(Logged("chips: lit 10, gold 10") && Logged("on: NewStats NewSystem NewSell NewBuy PressSpace Skills TV"));
 
         // The database terminal holds the arrows.
         Scene.Run("active Database true");
@@ -78,8 +76,8 @@ public class MenuTests : GameTest {
         // The analyzer's bar follows the countdown; its mark stands where full data ends.
         StartRun();
         Scene.Run("wait 1");
-        Assert.Equal(Gm.curSignal / 8, Host.Find("SignalBar").transform.localScale.x, 4);
-        Assert.Equal((6 - 1.5f) / 8, Host.Find("FullDataMark").transform.localPosition.x, 4);
+        Scene.Run("show");
+        Assert.True(Logged($"signal analyzer: bar {(Gm.curSignal / 8).ToString("F2", CultureInfo.InvariantCulture)}, full data from 0.56"));
         Saves.LockSignalAnalyzer();
         Assert.False(Gm.signalAnalyzer.activeSelf);
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BackOfSpace;
 using Steamworks;
 using TMPro;
@@ -23,7 +24,8 @@ public class OtherTests : GameTest {
         Scene.Run("type s");
         Scene.Run("Return");
         Assert.Equal("", field.text);
-        Assert.Equal(Color.green, sts.color);
+        Scene.Run("show");
+        Assert.True(Logged("STS: STS #00FF00FF"));
     }
 
     [Fact]
@@ -76,13 +78,12 @@ public class OtherTests : GameTest {
     public void TheQuizJudgesTheClaimAgainstTheInkAndRefillsItsDeck() {
         Start();
         GSGameController quiz = Find<GSGameController>("ColorQuiz");
-        Dictionary<string, Color32> inks = new Dictionary<string, Color32> {
-            { "Red", new Color32(255, 0, 0, 255) }, { "Green", new Color32(0, 255, 0, 255) }, { "Blue", new Color32(0, 0, 255, 255) }
-        };
+        Dictionary<string, string> inks = new Dictionary<string, string> { { "Red", "#FF0000FF" }, { "Green", "#00FF00FF" }, { "Blue", "#0000FFFF" } };
+        // The player reads the word and its ink from show.
         bool Matching() {
-            Color32 ink = quiz.txt_Color.color;
-            Color32 named = inks[quiz.txt_Color.text];
-            return ink.r == named.r && ink.g == named.g && ink.b == named.b;
+            Scene.Run("show");
+            string[] shown = Host.log.Last(l => l.StartsWith("QuizColor: ")).Split(' ');
+            return inks[shown[1]] == shown[2];
         }
         quiz.StartGame(1);
         for (int i = 0; i < 7; i++) Scene.Run(Matching() ? "Mouse0" : "Mouse1");

@@ -204,9 +204,9 @@ public class RunTests : GameTest {
         Assert.True(Logged("sound RF_Correct pitch 1.00") && Logged("sound RF_Correct pitch 1.10"));
         Assert.True(Logged("sound RF_Correct14") && Logged("sound RF_Correct15"));
         Assert.True(Logged("fsm Gameplay/EFFECTS RF"));
-        // RF skips ten satellites, one step each, while its window is open.
-        Assert.Equal(10, SatIndex);
-        Assert.Equal(10, Saves.statistics.stroopsSkippedRF);
+        // On a new save RF is at level 1: it skips levelValues[1] satellites, one step each.
+        Assert.Equal(3, SatIndex);
+        Assert.Equal(3, Saves.statistics.stroopsSkippedRF);
         Assert.True(SkillManager.main.isRFActive);
         Assert.Equal(1f, Gm.GetMultiplierNew());
 
