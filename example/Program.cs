@@ -336,7 +336,7 @@ public static class Scene {
         List<GameObject> chips = GameManager.main.chips;
         int gold = chips.Count(c => c.GetComponent<MeshRenderer>().material?.name == DataManager.main.goldChipMaterial.name);
         Host.Print($"chips: lit {chips.Count(c => c.activeSelf)}, gold {gold}");
-        SignalAnalyzerUI analyzer = Host.All<SignalAnalyzerUI>().First();
+        SignalAnalyzerUI analyzer = SignalAnalyzerUI.main;
         if (analyzer.gameObject.activeInHierarchy)
             Host.Print(string.Format(CultureInfo.InvariantCulture, "signal analyzer: bar {0:F2}, full data from {1:F2}", analyzer.bar.localScale.x, analyzer.fullDataMark.localPosition.x));
         Host.Print($"word {ColorManager.main.currentStroop.text} ink {ColorManager.main.currentStroop.color}");
