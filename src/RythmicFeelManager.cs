@@ -63,8 +63,10 @@ public class RythmicFeelManager : MonoBehaviour
     private void OnEnable()
     {
         beatTimes.Clear();
+        clicksOnBeat.Clear();
         clickAnswers.Clear();
         correctAnswersInARow = 0;
+        timeStarted = Time.time;
     }
 
     float wantedScaleTime = .2f;
@@ -201,6 +203,7 @@ public class RythmicFeelManager : MonoBehaviour
         clicksOnBeat.Clear();
         actualClicksOnBeat.Clear();
         clickAnswers.Clear();
+        beatTimesTest.Clear();
         correctAnswersInARow = 0;
         play = true;
         timeStarted = Time.time;

@@ -110,6 +110,9 @@ public class OtherTests : GameTest {
         Assert.InRange(sound.aSource.pitch, 0.9f, 1.1f);
         sound.PlayOneShotMusic("Timer_End");
         Assert.True(Logged("sound Timer_End pitch 1.00 volume 0.80"));
+        // An effect's pitch leaves the music that is playing alone.
+        sound.PlayOneShot("max_sat", 1.3f);
+        Assert.Contains(sound.gameObject.GetComponents<AudioSource>(), s => s.isPlaying && s.pitch == 1f);
         sound.PlayOneShot("Missing");
         Assert.True(Logged("Warning: Audio Clip: Missing was not found"));
     }

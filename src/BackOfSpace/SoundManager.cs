@@ -7,6 +7,7 @@ namespace BackOfSpace {
         public List<AudioClip> sfxList = new List<AudioClip>();
 
         public AudioSource aSource;
+        public AudioSource musicSource;
 
         public float audioVolume = 1.0f;
         public float musicVolume = 1.0f;
@@ -16,11 +17,12 @@ namespace BackOfSpace {
         void Awake()
         {
             // The first instance keeps the static reference, but every instance still caches its
-            // own AudioSource.
+            // own AudioSource, and adds one for music so that effect pitches leave it alone.
             if (main == null) {
                 main = this;
             }
             aSource = GetComponent<AudioSource>();
+            musicSource = gameObject.AddComponent<AudioSource>();
         }
 
         public void PlayOneShot(string _sfxName) {
@@ -48,11 +50,10 @@ namespace BackOfSpace {
 
         public void PlayOneShotMusic(string _sfxName) {
             if (GetClipByName(_sfxName) == null) return;
-            // Stop halts everything on this source, including one-shot effects that are still
-            // sounding.
-            if (aSource.isPlaying) aSource.Stop();
-            aSource.pitch = 1.0f;
-            aSource.PlayOneShot(GetClipByName(_sfxName), musicVolume);
+            // Stop halts the music already on the music source; effects keep sounding.
+            if (musicSource.isPlaying) musicSource.Stop();
+            musicSource.pitch = 1.0f;
+            musicSource.PlayOneShot(GetClipByName(_sfxName), musicVolume);
         }
 
         public void StopSound() {

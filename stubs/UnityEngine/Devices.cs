@@ -19,6 +19,7 @@ namespace UnityEngine {
         }
 
         public void PlayOneShot(AudioClip _clip, float _volumeScale = 1f) {
+            isPlaying = true;
             Host.Print($"sound {_clip} pitch {pitch:0.00} volume {volume * _volumeScale:0.00}");
         }
 
