@@ -52,7 +52,6 @@ namespace BackOfSpace {
             if (GetClipByName(_sfxName) == null) return;
             // Stop halts the music already on the music source; effects keep sounding.
             if (musicSource.isPlaying) musicSource.Stop();
-            musicSource.pitch = 1.0f;
             musicSource.PlayOneShot(GetClipByName(_sfxName), musicVolume);
         }
 
