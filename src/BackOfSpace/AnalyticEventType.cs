@@ -1,6 +1,6 @@
 namespace BackOfSpace {
     /// <summary>
-    /// GameManager sends 19 + region when a region is completed, SaveLoadManager sends
+    /// GameManager sends COMPLETE_TREASURY + region when a region is completed, SaveLoadManager sends
     /// DIE_TREASURY + region on a loss and NPC_TYPED_0 + npc when an NPC is typed, so each of those
     /// runs stays consecutive and in region order.
     /// </summary>

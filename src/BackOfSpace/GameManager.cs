@@ -718,8 +718,8 @@ namespace BackOfSpace
                 SkillManager.main.ResetSkip();
 
                 // Region events are assumed to follow one another in AnalyticEventType starting at
-                // value 19.
-                AnalyticsManager.main.SendEvent((AnalyticEventType)(19 + curSelectedRegion));
+                // COMPLETE_TREASURY.
+                AnalyticsManager.main.SendEvent(AnalyticEventType.COMPLETE_TREASURY + curSelectedRegion);
                 AnalyticsManager.main.SendEvent(AnalyticEventType.COMPLETE_REGION);
                 
                 // The time is measured from StartTheTimer in milliseconds and is submitted only
