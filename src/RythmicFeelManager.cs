@@ -96,7 +96,7 @@ public class RythmicFeelManager : MonoBehaviour
 
     private void Update()
     {
-        if (BackOfSpace.SaveLoadManager.main.gameSaveData.rythmicFeelOn == false && forcePlay == false) return;
+        if (SaveLoadManager.main.gameSaveData.rythmicFeelOn == false && forcePlay == false) return;
 
         if (play == true)
         {
@@ -127,14 +127,14 @@ public class RythmicFeelManager : MonoBehaviour
                 actualClicksOnBeat.Add(isGoodAnswer);
                 if (isGoodAnswer)
                 {
-                    BackOfSpace.SaveLoadManager.main.statistics.correctRF+=1;
+                    SaveLoadManager.main.statistics.correctRF+=1;
                     PlayCorrectAnswer();
                 }                  
                 else
                 {
                     PlayIncorrectAnswer();
                 }
-                BackOfSpace.SaveLoadManager.main.statistics.totalRF+=1;
+                SaveLoadManager.main.statistics.totalRF+=1;
             }
             if(isRFActive==false)
                 RecordClick();
@@ -161,8 +161,8 @@ public class RythmicFeelManager : MonoBehaviour
     public void SetSpaceMode(bool _on)
     {
         spaceModeOn = _on;
-        BackOfSpace.SaveLoadManager.main.gameSaveData.spaceModeOn = _on;
-        BackOfSpace.SaveLoadManager.main.Save();
+        SaveLoadManager.main.gameSaveData.spaceModeOn = _on;
+        SaveLoadManager.main.Save();
     }
     public bool GetSpaceMode()
     {
@@ -181,7 +181,7 @@ public class RythmicFeelManager : MonoBehaviour
 
             // Average tempo from the player's own clicks: intervals divided by elapsed seconds,
             // times 60. Four clicks over 1.5 s give 3/1.5*60 = 120 BPM.
-            playerBPM = (beatTimesTest.Count - 1) / ((Time.time - playerTestTimeStarted)) * 60;
+            playerBPM = (beatTimesTest.Count - 1) / (Time.time - playerTestTimeStarted) * 60;
 
             clickTimes.Add(Time.time);
 
@@ -223,7 +223,7 @@ public class RythmicFeelManager : MonoBehaviour
 
     public void PlayCorrectAnswer()
     {
-        BackOfSpace.GameManager.main.camAnimator.Play("Cam_RF", 1);
+        GameManager.main.camAnimator.Play("Cam_RF", 1);
         bytesAnim.Play(seqAnim ? "Bytes_Bump" : "Bytes_Bump2");
         timerAnim.Play(seqAnim ? "Timer_Bump" : "Timer_Bump2");
         satAnim.Play(seqAnim ? "Sat_Bump" : "Sat_Bump2");
@@ -264,7 +264,7 @@ public class RythmicFeelManager : MonoBehaviour
         PlayMakerUtils.SendEventToGameObjectFsmByName(null, mainFSM, "EFFECTS", "RF", null);
         PlayMakerUtils.SendEventToGameObjectFsmByName(null, mainFSM, "Gameplay", "RF", null);
         StartCoroutine(IActivateRF());
-        BackOfSpace.GameManager.main.SkipSatellites(GetRFSkipAmount());
+        GameManager.main.SkipSatellites(GetRFSkipAmount());
     }
 
     public float GetRFSkipTime()
@@ -302,11 +302,11 @@ public class RythmicFeelManager : MonoBehaviour
 
     public void LevelUp()
     {
-        level = BackOfSpace.SaveLoadManager.main.gameSaveData.rfLevel;
+        level = SaveLoadManager.main.gameSaveData.rfLevel;
         // Capped at 3, so levelValues needs at least four entries to use every level.
         if(level<3)level++;
-        BackOfSpace.SaveLoadManager.main.gameSaveData.rfLevel = level;
-        BackOfSpace.SaveLoadManager.main.Save();
+        SaveLoadManager.main.gameSaveData.rfLevel = level;
+        SaveLoadManager.main.Save();
     }
 
     public bool spaceModeOn;

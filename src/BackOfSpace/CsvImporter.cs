@@ -11,9 +11,9 @@ namespace BackOfSpace {
 
         public TextAsset[] regionsCsvs;
 
-        public List<BackOfSpace.Sattelite> sattelites = new List<Sattelite>();
+        public List<Sattelite> sattelites = new List<Sattelite>();
 
-        public List<BackOfSpace.Country> countries = new List<Country>();
+        public List<Country> countries = new List<Country>();
 
         public List<RegionData> regions = new List<RegionData>();
 
@@ -24,9 +24,9 @@ namespace BackOfSpace {
             sattelites = GetImportSattelitesCSV();
         }
 
-        public List<BackOfSpace.Sattelite> GetImportSattelitesCSV() {
+        public List<Sattelite> GetImportSattelitesCSV() {
 
-            List<BackOfSpace.Sattelite> importSattelites = new List<BackOfSpace.Sattelite>();
+            List<Sattelite> importSattelites = new List<Sattelite>();
 
             // for every region
             foreach (TextAsset asset in regionsCsvs) {

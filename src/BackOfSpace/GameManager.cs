@@ -125,7 +125,7 @@ namespace BackOfSpace
                     return Mathf.Lerp(i == 0 ? 1 : regionsBalance[i - 1].endMultiplier(),
                         regionsBalance[i].endMultiplier(),
                         (drones - (i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)) /
-                        ((float)regionsBalance[i].dronesAtStart - (float)(i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)));
+                        ((float)regionsBalance[i].dronesAtStart - (i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)));
             }
 
             // Past the last breakpoint the multiplier stays flat at the last endMultiplier.
@@ -147,7 +147,7 @@ namespace BackOfSpace
                     return Mathf.Lerp(i == 0 ? 1 : regionsBalance[i - 1].endMultiplier(),
                         regionsBalance[i].endMultiplier(),
                         (_drones - (i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)) /
-                        ((float)regionsBalance[i].dronesAtStart - (float)(i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)));
+                        ((float)regionsBalance[i].dronesAtStart - (i == 0 ? 1 : regionsBalance[i - 1].dronesAtStart)));
             }
             
             return regionsBalance[regionsBalance.Count - 1].endMultiplier();
@@ -241,7 +241,7 @@ namespace BackOfSpace
             // endingSignal on its last one.
             signal = Mathf.Lerp(regionInfoSelected.startingSignal, regionInfoSelected.endingSignal,
                 (float)currentRegion.GetSatteliteIndex(currentSattelite) /
-                (float)(currentRegion.SatellitesCount() - 1));
+                (currentRegion.SatellitesCount() - 1));
             // Drones then pull the time toward maxSignal: none of the pull at minDroneCap, all of
             // it at droneCap and above, because Lerp clamps. For example, a base of 3, maxSignal
             // 5, caps 10 and 30 and 20 drones give 4.
@@ -1024,8 +1024,8 @@ namespace BackOfSpace
             // Pitch rises with the country's completion. Countries with 15 or more satellites use
             // a wider range.
             var pitch = sats < 15
-                ? Mathf.Lerp(0.9f, 1.1f, (float)_percentageComplete)
-                : Mathf.Lerp(0.8f, 1.2f, (float)_percentageComplete);
+                ? Mathf.Lerp(0.9f, 1.1f, _percentageComplete)
+                : Mathf.Lerp(0.8f, 1.2f, _percentageComplete);
 
             PlayMakerUtils.SendEventToGameObjectFsmByName(null, maxBar, "MAX SAT", "MAX", null);
             
