@@ -35,7 +35,6 @@ namespace BackOfSpace {
             // The clip choice below looks only at completed-region count and flags. NPC clip i is
             // used for the first untyped NPC among the completed-region count, so npcClips needs
             // at least that many entries.
-            float percent = GameManager.main.GetCurRegionSatPercentageDone(0);
             bool npc = false;
             AudioClip clip = null;
             // The sell hint takes priority over any NPC hint.

@@ -51,7 +51,7 @@ namespace BackOfSpace {
                     // Countries are matched by exact name across all regions. A country seen in an
                     // earlier asset is reused, and it is only added to the region that first
                     // created it.
-                    bool countryAlreadyCreated = IsCountryCreatedByName(data[i * 3 + 1], out Country curCountry);
+                    bool countryAlreadyCreated = IsCountryCreatedByName(countryName, out Country curCountry);
 
                     if (!countryAlreadyCreated) {
                         curCountry = new Country(countryName);

@@ -258,8 +258,7 @@ namespace BackOfSpace
         {
             testMulti = GetMultiplierNew();
 
-            if (isMainMenu && (UIDatabase.main == null || !UIDatabase.main.gameObject.activeInHierarchy ||
-                               UIDatabase.main == null))
+            if (isMainMenu && (UIDatabase.main == null || !UIDatabase.main.gameObject.activeInHierarchy))
             {
                 if (Input.GetKeyDown(KeyCode.RightArrow))
                 {
@@ -1095,9 +1094,8 @@ namespace BackOfSpace
             // Duration is the number of full tens times a factor that falls from 0.3 to 0.1. For
             // example, 45 % gives 4 * 0.211 ≈ 0.84 s. At 100 %, Lerp clamps t, giving 10 * 0.1 *
             // 0.5 = 0.5 s.
-            var duration = (int)(regionSatsDone / 10) * 0.1f;
             var coef = Mathf.Lerp(0.3f, 0.1f, ((int)(regionSatsDone / 10)) / 9f);
-            duration = (int)(regionSatsDone / 10) * coef * (regionSatsDone == 100f ? 0.5f : 1);
+            var duration = (int)(regionSatsDone / 10) * coef * (regionSatsDone == 100f ? 0.5f : 1);
             var pitch = 0.9f;
 
             foreach (var chip in chips) chip.SetActive(false);

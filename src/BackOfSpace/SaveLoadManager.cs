@@ -209,7 +209,7 @@ namespace BackOfSpace {
         public bool GetRegionCompletedFirstTime(int _region) {
             // This is true only right after the first completion; a second completion makes it
             // false.
-            return (gameSaveData.regionsSaveData[_region].completedTimes == 1) ? true : false;
+            return gameSaveData.regionsSaveData[_region].completedTimes == 1;
         }
 
         public void SetCompleteRegionIntro(int _region, bool _complete) {
