@@ -23,7 +23,7 @@ public class LeadeboardLineUI : MonoBehaviour
 
     float lastEncryptionTime;
 
-    string randS = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ$#![]";
+    string encryptChars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ$#![]";
     public void Init(string _rank, string _time, string _player, string _continent, bool _isMine=false)
     {
         rank.text = _rank;
@@ -83,8 +83,8 @@ public class LeadeboardLineUI : MonoBehaviour
         }
     }
     /// <summary>
-    /// Replaces each non-space character with a random one from randS, keeping spaces so the length
-    /// and gaps match the input.
+    /// Replaces each non-space character with a random one from encryptChars, keeping spaces so the
+    /// length and gaps match the input.
     /// </summary>
     public string GetEncryptedString(string _original)
     {
@@ -93,8 +93,8 @@ public class LeadeboardLineUI : MonoBehaviour
         {
             if (_original[i] != ' ')
             {
-                int _r = UnityEngine.Random.Range(0, randS.Length);
-                _str += randS[_r];
+                int _r = UnityEngine.Random.Range(0, encryptChars.Length);
+                _str += encryptChars[_r];
             }
             else
             {

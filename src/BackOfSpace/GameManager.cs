@@ -264,9 +264,9 @@ namespace BackOfSpace
                 {
                     // Browsing stops at the number of completed regions, so at most one
                     // uncompleted region is reachable, and never beyond availableRegions - 1.
-                    var availableRegions = Mathf.Clamp(SaveLoadManager.main.GetCompletedRegions(), 0,
-                        this.availableRegions - 1);
-                    if (curSelectedRegion < availableRegions)
+                    var lastSelectableRegion = Mathf.Clamp(SaveLoadManager.main.GetCompletedRegions(), 0,
+                        availableRegions - 1);
+                    if (curSelectedRegion < lastSelectableRegion)
                     {
                         curSelectedRegion++;
                         AnimateCompletionBar(curSelectedRegion);
@@ -473,12 +473,12 @@ namespace BackOfSpace
             // decimalMultiplier. For example, at 2.4 the first two answers take 2 steps each, and
             // on the third the carry reaches 1.2, so 3 steps are taken and 0.2 is kept.
             var quantitySteps = (int)(moneyMulti);
-            var f = moneyMulti - (int)(moneyMulti);
+            var fraction = moneyMulti - (int)(moneyMulti);
 
             var countryMaxPlayedThisClick = false;
             var satMaxPlayedThisClick = false;
             
-            decimalMultiplier += f;
+            decimalMultiplier += fraction;
 
             if (decimalMultiplier >= 1)
             {
@@ -553,15 +553,15 @@ namespace BackOfSpace
 
                 if (sat.Maxed() && !alreadyMaxed)
                 {
-                    var satCompletenessInPercent = (float)SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
-                                                       .countriesSaveData[countryIndex]
-                                                       .GetCompletedSats() /
-                                                   SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
-                                                       .countriesSaveData[countryIndex].sattelitesSaveData.Count;
+                    var satCompleteness = (float)SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
+                                              .countriesSaveData[countryIndex]
+                                              .GetCompletedSats() /
+                                          SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
+                                              .countriesSaveData[countryIndex].sattelitesSaveData.Count;
 
                     // A ratio of exactly 1 means this satellite was the last unmaxed one in its
                     // country.
-                    if (satCompletenessInPercent == 1)
+                    if (satCompleteness == 1)
                     {
                         OnCountryMax(_playSound && !countryMaxPlayedThisClick);
 
@@ -571,7 +571,7 @@ namespace BackOfSpace
                             countryMaxPlayedThisClick = true;
                     }
 
-                    OnSatelliteMax(satCompletenessInPercent, SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
+                    OnSatelliteMax(satCompleteness, SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
                         .countriesSaveData[countryIndex].sattelitesSaveData.Count, _playSound && !satMaxPlayedThisClick);
                     
                     // Set regardless of _playSound. It only silences repeats within this call.
@@ -680,16 +680,16 @@ namespace BackOfSpace
                 {
                     // Number of satellites left in the region, counting the current one. 11 plays
                     // "Arrival", and 10 down to 1 play the clip named after the number.
-                    var relativeTime = currentRegion.SatellitesCount() - currentRegion.GetSatteliteIndex(currentSattelite);
+                    var satellitesLeft = currentRegion.SatellitesCount() - currentRegion.GetSatteliteIndex(currentSattelite);
 
-                    if (relativeTime == 11)
+                    if (satellitesLeft == 11)
                     {
                         SoundManager.main.PlayOneShot("Arrival");
                     }
-                    else if (relativeTime <= 10)
+                    else if (satellitesLeft <= 10)
                     {
-                        Debug.Log(relativeTime);
-                        SoundManager.main.PlayOneShot(relativeTime.ToString());
+                        Debug.Log(satellitesLeft);
+                        SoundManager.main.PlayOneShot(satellitesLeft.ToString());
                     }
                 }
             }
@@ -697,16 +697,16 @@ namespace BackOfSpace
             {
                 if (_playSound)
                 {
-                    var relativeTime = currentRegion.SatellitesCount() - currentRegion.GetSatteliteIndex(currentSattelite);
+                    var satellitesLeft = currentRegion.SatellitesCount() - currentRegion.GetSatteliteIndex(currentSattelite);
 
-                    if (relativeTime == 11)
+                    if (satellitesLeft == 11)
                     {
                         SoundManager.main.PlayOneShot("Arrival");
                     }
-                    else if (relativeTime <= 10)
+                    else if (satellitesLeft <= 10)
                     {
-                        Debug.Log(relativeTime);
-                        SoundManager.main.PlayOneShot(relativeTime.ToString());
+                        Debug.Log(satellitesLeft);
+                        SoundManager.main.PlayOneShot(satellitesLeft.ToString());
                     }
                 }
             }
@@ -813,14 +813,14 @@ namespace BackOfSpace
         /// </summary>
         public float CalculateDownload(SatteliteSaveData _satData, SatRun _satRun, RegionInfo _regionInfo)
         {
-            var d = 0f;
+            var amount = 0f;
 
             // A full-quality run (s >= 1) takes all remaining data, except while RF is active.
             if (_satRun.s >= 1 && !SkillManager.main.isRFActive)
             {
-                d += _satData.da;
+                amount += _satData.da;
                 _satData.r.Add(_satRun);
-                return d;
+                return amount;
             }
 
             // Otherwise only the improvement over the best earlier run pays. For example, a best
@@ -836,16 +836,16 @@ namespace BackOfSpace
 
             var diffS = (_satRun.s - maxS);
 
-            d += diffS > 0 ? diffS * _regionInfo.satMaxData : 0;
+            amount += diffS > 0 ? diffS * _regionInfo.satMaxData : 0;
 
             // Added after the best is measured, so a run is never compared against itself.
             _satData.r.Add(_satRun);
 
 
-            if (d < 0)
-                d = 0;
+            if (amount < 0)
+                amount = 0;
 
-            return d;
+            return amount;
         }
 
         /// <summary>
@@ -1014,7 +1014,7 @@ namespace BackOfSpace
                 maxCountryAudio.PlayOneShot(audioClip);
         }
 
-        public void OnSatelliteMax(float _percentageComplete, int sats, bool _play = true)
+        public void OnSatelliteMax(float _completeness, int sats, bool _play = true)
         {
             Debug.Log("MAXED");
             
@@ -1023,8 +1023,8 @@ namespace BackOfSpace
             // Pitch rises with the country's completion. Countries with 15 or more satellites use
             // a wider range.
             var pitch = sats < 15
-                ? Mathf.Lerp(0.9f, 1.1f, _percentageComplete)
-                : Mathf.Lerp(0.8f, 1.2f, _percentageComplete);
+                ? Mathf.Lerp(0.9f, 1.1f, _completeness)
+                : Mathf.Lerp(0.8f, 1.2f, _completeness);
 
             PlayMakerUtils.SendEventToGameObjectFsmByName(null, maxBar, "MAX SAT", "MAX", null);
             
@@ -1032,7 +1032,7 @@ namespace BackOfSpace
             maxBarAudio.volume = SaveLoadManager.main.saveData.settingsData.audio * 0.2f;
 
             // No satellite sound at 100 %, where the country sound plays instead.
-            if (_percentageComplete != 1 && _play)
+            if (_completeness != 1 && _play)
                 maxBarAudio.PlayOneShot(audioClip);
         }
 
@@ -1267,11 +1267,11 @@ namespace BackOfSpace
             Color32 toC = DataManager.main.regionColors[_region].endFadeColor;
 
             var t = 0f;
-            var d = 0.5f;
-            while (t < d)
+            var duration = 0.5f;
+            while (t < duration)
             {
                 chipsRenders[chipID].material.color =
-                    Color32.Lerp(fromC, toC, 1 - Mathf.Pow(1 - t / d, 3));
+                    Color32.Lerp(fromC, toC, 1 - Mathf.Pow(1 - t / duration, 3));
 
                 yield return null;
 
@@ -1282,10 +1282,10 @@ namespace BackOfSpace
             yield return null;
 
             t = 0f;
-            while (t < d)
+            while (t < duration)
             {
                 chipsRenders[chipID].material.color =
-                    Color32.Lerp(toC, fromC, 1 - Mathf.Pow(1 - t / d, 3));
+                    Color32.Lerp(toC, fromC, 1 - Mathf.Pow(1 - t / duration, 3));
 
                 yield return null;
 
