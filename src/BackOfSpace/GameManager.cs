@@ -472,8 +472,8 @@ namespace BackOfSpace
             // The multiplier is split into whole steps now plus a fraction carried in
             // decimalMultiplier. For example, at 2.4 the first two answers take 2 steps each, and
             // on the third the carry reaches 1.2, so 3 steps are taken and 0.2 is kept.
-            var quantitySteps = (int)(moneyMulti);
-            var fraction = moneyMulti - (int)(moneyMulti);
+            var quantitySteps = (int)moneyMulti;
+            var fraction = moneyMulti - (int)moneyMulti;
 
             var countryMaxPlayedThisClick = false;
             var satMaxPlayedThisClick = false;
@@ -545,8 +545,7 @@ namespace BackOfSpace
 
                 // Every visited satellite and its country are marked as reached, even when the
                 // satellite was maxed before.
-                SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex].countriesSaveData[countryIndex]
-                    .sattelitesSaveData[satIndex].d = true;
+                sat.d = true;
 
                 SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex].countriesSaveData[countryIndex]
                     .decrypted = true;
@@ -590,7 +589,7 @@ namespace BackOfSpace
                     changedCountry = true;
                     // Passing the last satellite of a country marks that country completed before
                     // moving to the next country's first satellite.
-                    SaveLoadManager.main.gameSaveData.regionsSaveData[CsvImporter.main.regions.IndexOf(currentRegion)]
+                    SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
                         .countriesSaveData[countryIndex].completed = true;
 
                     currentCountry = currentRegion.countries[countryIndex + 1];
@@ -600,9 +599,9 @@ namespace BackOfSpace
                 {
                     // Last satellite of the last country: the country and region are marked
                     // completed, and the loop ends even if steps remain.
-                    SaveLoadManager.main.gameSaveData.regionsSaveData[CsvImporter.main.regions.IndexOf(currentRegion)]
+                    SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
                         .countriesSaveData[countryIndex].completed = true;
-                    SaveLoadManager.main.gameSaveData.regionsSaveData[CsvImporter.main.regions.IndexOf(currentRegion)]
+                    SaveLoadManager.main.gameSaveData.regionsSaveData[regionIndex]
                         .completed = true;
                     SaveLoadManager.main.RegionComplete(regionIndex);
 
@@ -1380,7 +1379,7 @@ namespace BackOfSpace
 
             if (countryIndex != 0)
             {
-                for (var i = 0; i < currentRegion.countries.IndexOf(currentCountry); i++)
+                for (var i = 0; i < countryIndex; i++)
                 {
                     currentSats += currentRegion.countries[i].sattelites.Count;
                 }
